@@ -1,0 +1,34 @@
+/*
+ * Splash window driven through static methods. ShowForm opens one non-modally. CloseForm and
+ * ShowMsg act on the first SplashForm in the application's window list and do nothing when none is
+ * open. All three touch WPF windows, so they must run on the UI thread.
+ */
+using System.Windows;
+using Component.Utils;
+
+namespace HostShare.GUI {
+    public partial class SplashForm : Window {
+        public static void ShowForm() {
+            SplashForm sf = new SplashForm();
+            sf.Show();
+        }
+
+        public static void CloseForm() {
+            foreach (Window win in App.Current.Windows) {
+                if (win is SplashForm) {
+                    ((SplashForm)win).Close();
+                    break;
+                }
+            }
+        }
+
+        public static void ShowMsg(string msg) {
+            foreach (Window win in App.Current.Windows) {
+                if (win is SplashForm) {
+                    ((SplashForm)win).tbTip.Text = msg;
+                    break;
+                }
+            }
+        }
+    }
+}
