@@ -19,6 +19,14 @@ namespace HostShare.Models {
 
 		public string NtripUsr { get; set; }
 		public string NtripPwd { get; set; }
+
+		public void Save() {
+			Database.Conn.InsertOrReplace(this);
+		}
+
+		public static Preferences Load() {
+			return Database.Conn.Find<Preferences>("Default") ?? new Preferences { ID = "Default" };
+		}
 	}
 
 }

@@ -6,6 +6,13 @@ using Component.UAV;
 
 namespace HostShare.Service;
 
+/// <summary>
+/// The messages published through the shared event aggregator.
+/// </summary>
+public interface IGXEvent
+{
+}
+
 public class TipNotifyEvent : IGXEvent
 {
     public string Msg { get; init; }

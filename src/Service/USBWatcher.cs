@@ -38,6 +38,14 @@ public partial class USBWatcher
     }
 
     public bool RegisterForDeviceChange(bool register, IntPtr winHandle)
-    { return true; }
+    {
+        if (HwndSource.FromHwnd(winHandle) is not HwndSource source)
+            return false;
+        if (register)
+            source.AddHook(WndProc);
+        else
+            source.RemoveHook(WndProc);
+        return true;
+    }
     #endregion
 }

@@ -16,7 +16,7 @@ using StyletIoC;
 using GMap.NET;
 using Component;
 using Component.GIS;
-using HostShare.ViewModel;
+using HostShare.ViewModels;
 using Component.Utils;
 using GMap.NET.WPF;
 
@@ -237,7 +237,7 @@ namespace HostShare.Map.MapTools {
             AbsPos pos = LatLng2Abs(poly.Points)[0];
             if (poly.Tag == null) {
                 // Lowest safety altitude + extra altitude
-                double alt = poly.Tag == null ? pos.Alt + Config.Instance.SafeAlt : (double)poly.Tag;
+                double alt = poly.Tag == null ? pos.Alt + HostShare.Config.Config.Instance.SafeAlt : (double)poly.Tag;
                 return pos.Alt <= alt;
             }
             return false;
@@ -248,7 +248,7 @@ namespace HostShare.Map.MapTools {
             AbsPos pos = LatLng2Abs(route.Points)[0];
             if (route.Tag == null) {
                 // Lowest safety altitude + extra altitude
-                double alt = route.Tag == null ? pos.Alt + Config.Instance.SafeAlt : (double)route.Tag;
+                double alt = route.Tag == null ? pos.Alt + HostShare.Config.Config.Instance.SafeAlt : (double)route.Tag;
                 return pos.Alt <= alt;
             }
             return false;
