@@ -32,7 +32,7 @@ public static class AppHost
         services.AddSingleton<UAVAdmin>();
         services.AddSingleton<SurveyAdmin>();
         services.AddSingleton<BrowseBase>();
-        services.AddSingleton<NoFlyZoneAdmin>();
+        services.AddSingleton(sp => new NoFlyZoneAdmin());
         services.AddSingleton<MapRender>();
         services.AddSingleton<FlightMalManagementModel>();
         services.AddTransient<PrjListViewModel>();

@@ -4,6 +4,6 @@
 using MahApps.Metro.Controls;
 
 namespace HostShare.Map {
-	public class MapSettingView : MetroWindow {
+	public partial class MapSettingView : MetroWindow {
 	}
 }

@@ -16,11 +16,47 @@ namespace HostShare.Map {
 		public List<AbsPos> Vertex { get; set; }
 		public bool Ignore { get; set; }
 
+		/// <summary>
+		/// Inside the Vertex polygon where it has three vertices or more, else within Radius metres
+		/// of Center.
+		/// </summary>
 		public bool IsHit(AbsPos pos) {
-			return default;
+			if (Vertex != null && Vertex.Count >= 3) {
+				bool inside = false;
+				for (int i = 0, j = Vertex.Count - 1; i < Vertex.Count; j = i++) {
+					if ((Vertex[i].Lat > pos.Lat) != (Vertex[j].Lat > pos.Lat) &&
+						pos.Lng < (Vertex[j].Lng - Vertex[i].Lng) * (pos.Lat - Vertex[i].Lat) / (Vertex[j].Lat - Vertex[i].Lat) + Vertex[i].Lng) {
+						inside = !inside;
+					}
+				}
+				return inside;
+			}
+			UTMPos c = MapBase.Instance.FromLatLngToUTM(new PointLatLng(Center.Lat, Center.Lng));
+			return c.Distance(MapBase.Instance.FromLatLngToUTM(new PointLatLng(pos.Lat, pos.Lng), c.Zone)) <= Radius;
 		}
+
+		/// <summary>
+		/// An end inside the zone, a crossing of the polygon's edges, or a pass within Radius of
+		/// Center.
+		/// </summary>
 		public bool IsHit(LineLatLng l) {
-			return default;
+			if (IsHit(new AbsPos(l.Start.Lat, l.Start.Lng)) || IsHit(new AbsPos(l.Stop.Lat, l.Stop.Lng))) {
+				return true;
+			}
+			if (Vertex != null && Vertex.Count >= 3) {
+				for (int i = 0, j = Vertex.Count - 1; i < Vertex.Count; j = i++) {
+					LineLatLng edge = new LineLatLng(new PointLatLng(Vertex[j].Lat, Vertex[j].Lng), new PointLatLng(Vertex[i].Lat, Vertex[i].Lng));
+					if (l.IsIntersected(edge, out _)) {
+						return true;
+					}
+				}
+				return false;
+			}
+			UTMPos c = MapBase.Instance.FromLatLngToUTM(new PointLatLng(Center.Lat, Center.Lng));
+			UTMPos a = MapBase.Instance.FromLatLngToUTM(l.Start, c.Zone), b = MapBase.Instance.FromLatLngToUTM(l.Stop, c.Zone);
+			double len2 = (b.X - a.X) * (b.X - a.X) + (b.Y - a.Y) * (b.Y - a.Y);
+			double t = len2 == 0 ? 0 : Math.Clamp(((c.X - a.X) * (b.X - a.X) + (c.Y - a.Y) * (b.Y - a.Y)) / len2, 0, 1);
+			return c.Distance(a with { X = a.X + t * (b.X - a.X), Y = a.Y + t * (b.Y - a.Y) }) <= Radius;
 		}
 	}
 }

@@ -30,6 +30,33 @@ namespace HostShare.MisGen {
 			return $"{lng.ToString("f8", CultureInfo.InvariantCulture)}, {lat.ToString("f8", CultureInfo.InvariantCulture)}";
 		}
 
+		/// <summary>
+		/// The survey route; each point's Alt is its flight altitude above home.
+		/// </summary>
+		public List<AbsPos> WayPoints { get; set; } = new List<AbsPos>();
+
 		public virtual List<string> DoGen() { return null; }
+
+		protected string Line(string cmd, double lng, double lat, double alt) {
+			return $"{cmd} {Pos2Str(lng, lat)}, {alt.ToString("f1", CultureInfo.InvariantCulture)}";
+		}
+
+		/// <summary>
+		/// A WP line per waypoint. After a break with BreakType Resume, the route goes first to
+		/// BreakPos and goes on from waypoint BreakLineIndex; with Restart it starts again from the
+		/// first waypoint.
+		/// </summary>
+		protected List<string> GenRoute() {
+			List<string> lines = new List<string>();
+			int start = 0;
+			if (BreakType == BreakProcType.Resume && BreakLineIndex > 0 && BreakLineIndex < WayPoints.Count) {
+				start = BreakLineIndex;
+				lines.Add(Line("WP", BreakPos.Lng, BreakPos.Lat, WayPoints[start].Alt));
+			}
+			for (int i = start; i < WayPoints.Count; i++) {
+				lines.Add(Line("WP", WayPoints[i].Lng, WayPoints[i].Lat, WayPoints[i].Alt));
+			}
+			return lines;
+		}
 	}
 }

@@ -12,8 +12,17 @@ namespace HostShare.MisGen {
 		public MisGenCopter() {
 		}
 
+		/// <summary>
+		/// Takes off vertically to the first waypoint's altitude, flies the route and returns home.
+		/// </summary>
 		public override List<string> DoGen() {
-			return default;
+			if (WayPoints.Count == 0) {
+				return new List<string>();
+			}
+			List<string> lines = new List<string> { Line("TAKEOFF", WayPoints[0].Lng, WayPoints[0].Lat, WayPoints[0].Alt) };
+			lines.AddRange(GenRoute());
+			lines.Add("RTL");
+			return lines;
 		}
 	}
 }

@@ -12,8 +12,19 @@ namespace HostShare.MisGen {
 		public MisGenVTOL() {
 		}
 
+		/// <summary>
+		/// Takes off vertically, changes to forward flight for the route, changes back and returns
+		/// home.
+		/// </summary>
 		public override List<string> DoGen() {
-			return default;
+			if (WayPoints.Count == 0) {
+				return new List<string>();
+			}
+			List<string> lines = new List<string> { Line("TAKEOFF", WayPoints[0].Lng, WayPoints[0].Lat, WayPoints[0].Alt), "TRANSITION" };
+			lines.AddRange(GenRoute());
+			lines.Add("TRANSITION");
+			lines.Add("RTL");
+			return lines;
 		}
 	}
 }

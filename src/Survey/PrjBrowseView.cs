@@ -9,12 +9,12 @@ using Stylet;
 namespace HostShare.Survey;
 
 #region VIEW
-public class PrjBrowseView : MahApps.Metro.Controls.MetroWindow
+public partial class PrjBrowseView : MahApps.Metro.Controls.MetroWindow
 {
 }
 
 
-public class PrjDetailView : System.Windows.Controls.UserControl
+public partial class PrjDetailView : System.Windows.Controls.UserControl
 {
 
 }
@@ -25,12 +25,12 @@ public partial class PrjItemView : System.Windows.Controls.UserControl
 
 }
 
-public class PrjListView : System.Windows.Controls.UserControl
+public partial class PrjListView : System.Windows.Controls.UserControl
 {
 
 }
 
-public class SRTMImportView : MetroWindow
+public partial class SRTMImportView : MetroWindow
 {
 
 }

@@ -38,7 +38,14 @@ public partial class UAVAdmin
     public void DeInit() => DisConnect();
 
     public void LoadSetting()
-    { }
+    {
+        if (!File.Exists(SettingFile))
+            return;
+        var sets = Newtonsoft.Json.JsonConvert.DeserializeObject<UAVSettingFile>(File.ReadAllText(SettingFile));
+        sets.Adapters.ForEach(Add);
+        foreach (var uav in sets.UAVs)
+            Add(new UAVItem(uav.Name, uav.Id, _adapters.First(a => a.Name == uav.Adapter)));
+    }
 
     public void Add(CommAdapter ca) { _adapters.Add(ca); }
     /// <summary>
@@ -251,7 +258,7 @@ public partial class UAVAdmin
             return false;
 
         var tpLink = uav.Link as TPLink;
-        foreach (var obj in sets.Array)
+        foreach (var obj in sets.Array.OfType<Objects>())
         {
             // Each saved object is rebuilt from its UUID's object type and raw buffer, then
             // configured; entries that cannot be rebuilt are skipped without error.

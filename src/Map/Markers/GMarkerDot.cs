@@ -10,44 +10,60 @@ using System.Windows.Media;
 namespace HostShare.Map.Markers {
 	public class GMarkerDot : GMapMarker, IAppearance {
 		public Brush Foreground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush Background {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush HoverForeground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush HoverBackground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public Brush Stroke {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public string ContentText {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public double TextFontSize {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public double StrokeThickness {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		/// <summary>
@@ -55,8 +71,10 @@ namespace HostShare.Map.Markers {
 		/// drawn.
 		/// </summary>
 		public PenLineJoin StrokeLineJoin {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		/// <summary>
@@ -64,15 +82,27 @@ namespace HostShare.Map.Markers {
 		/// differ.
 		/// </summary>
 		public PenLineCap StrokeStartLineCap {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public PenLineCap StrokeEndLineCap {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
+		}
+
+		public GMarkerDot(GMap.NET.PointLatLng pos) : base(pos) {
+			Shape = new GMarkerDotElement(this);
+		}
+
+		private void Refresh() {
+			(Shape as UIElement)?.InvalidateVisual();
 		}
 	}
 }

@@ -8,44 +8,60 @@ using System.Windows.Media;
 namespace HostShare.Map.Markers {
 	public class GMarkerDotLite : GMapMarker, IAppearance {
 		public Brush Foreground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush Background {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush HoverForeground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush HoverBackground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public Brush Stroke {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public string ContentText {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public double TextFontSize {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public double StrokeThickness {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		/// <summary>
@@ -53,8 +69,10 @@ namespace HostShare.Map.Markers {
 		/// drawn.
 		/// </summary>
 		public PenLineJoin StrokeLineJoin {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		/// <summary>
@@ -62,15 +80,27 @@ namespace HostShare.Map.Markers {
 		/// own shape.
 		/// </summary>
 		public PenLineCap StrokeStartLineCap {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public PenLineCap StrokeEndLineCap {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
+		}
+
+		public GMarkerDotLite(GMap.NET.PointLatLng pos) : base(pos) {
+			Shape = new GMarkerDotElement(this) { Width = 8, Height = 8 };
+		}
+
+		private void Refresh() {
+			(Shape as System.Windows.UIElement)?.InvalidateVisual();
 		}
 	}
 }

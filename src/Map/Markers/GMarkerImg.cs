@@ -9,8 +9,10 @@ using System.Windows.Media;
 namespace HostShare.Map.Markers {
 	public class GMarkerImg : GMapMarker, IAppearance {
 		public string Description {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
@@ -18,67 +20,102 @@ namespace HostShare.Map.Markers {
 		/// Takes any WPF ImageSource, such as a bitmap or a drawing image.
 		/// </summary>
 		public void SetImage(ImageSource sr) {
+			((GMarkerImgElement)Shape).SetImage(sr);
 		}
 
 		/// <summary>
 		/// An integer, the same type that GMarkerImgElement.SetSpin accepts.
 		/// </summary>
 		public int Spin {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public Brush Foreground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush Background {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush HoverForeground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush HoverBackground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public string ContentText {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public Brush Stroke {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public double StrokeThickness {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public PenLineJoin StrokeLineJoin {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public PenLineCap StrokeStartLineCap {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public PenLineCap StrokeEndLineCap {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
+			}
+		}
+
+		public GMarkerImg(GMap.NET.PointLatLng pos) : base(pos) {
+			Shape = new GMarkerImgElement(this);
+		}
+
+		private void Refresh() {
+			if (Shape is GMarkerImgElement element) {
+				element.SetSpin(Spin);
+				element.ToolTip = Description;
+				element.InvalidateVisual();
 			}
 		}
 	}

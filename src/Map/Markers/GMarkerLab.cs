@@ -9,74 +9,111 @@ using System.Windows.Media;
 namespace HostShare.Map.Markers {
 	public class GMarkerLab : GMapMarker, IAppearance {
 		public string Info {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public double FontSize {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		/// <summary>
 		/// FontBrush is a separate property from Foreground and Stroke.
 		/// </summary>
 		public Brush FontBrush {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public Brush Foreground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush Background {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush HoverForeground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public Brush HoverBackground {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public Brush Stroke {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public string ContentText {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public double StrokeThickness {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public PenLineJoin StrokeLineJoin {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 		public PenLineCap StrokeStartLineCap {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
 			}
 		}
 
 		public PenLineCap StrokeEndLineCap {
-			get { return default; }
+			get { return field; }
 			set {
+				field = value;
+				Refresh();
+			}
+		}
+
+		public GMarkerLab(GMap.NET.PointLatLng pos) : base(pos) {
+			Shape = new GMarkerLabElement(this);
+		}
+
+		private void Refresh() {
+			if (Shape is GMarkerLabElement element) {
+				element.Text = Info;
+				element.InvalidateVisual();
 			}
 		}
 	}

@@ -1,0 +1,10 @@
+/*
+ * Loads the map settings window's XAML.
+ */
+namespace HostShare.Map {
+	public partial class MapSettingView {
+		public MapSettingView() {
+			InitializeComponent();
+		}
+	}
+}
