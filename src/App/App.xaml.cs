@@ -36,7 +36,11 @@ public partial class App : Application
         services.GetRequiredService<ServiceConfig>();
         services.GetRequiredService<ServiceSpeech>();
         SplashForm.ShowMsg("Loading UAVs...");
-        services.GetRequiredService<UAVAdmin>().LoadSetting();
+        var uavAdmin = services.GetRequiredService<UAVAdmin>();
+        uavAdmin.LoadSetting();
+        // The UAV device stand-in (stubs/UavDevice.cs) answers on the port of each adapter.
+        foreach (var adapter in uavAdmin.CommAdapters)
+            new Stubs.UavDevice(adapter.Port).Start();
         SplashForm.ShowMsg("Loading projects...");
         services.GetRequiredService<Survey.SurveyAdmin>();
 
