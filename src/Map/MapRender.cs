@@ -31,7 +31,7 @@ namespace HostShare.Map {
 		public static Brush PolyStroke;
 		public static Brush TipBrush;
 
-		static MapRender() {
+		public MapRender() {
 			TaskLabBrush1 = Brushes.LightYellow;
 			TaskLabBrush2 = Brushes.LightGreen;
 			TaskLabBrush3 = Brushes.LightPink;
