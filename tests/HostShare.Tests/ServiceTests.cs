@@ -66,4 +66,18 @@ public class ServiceTests
         Assert.Equal("", USBWatcher.GetComPort(@"USB\VID_046D&PID_C52B\5&2A"));
         Assert.Equal("", USBWatcher.GetComPort(null));
     }
+
+    [Fact]
+    public void SpeechReachesTheSynthesizerOnlyWhenEnabled()
+    {
+        var speech = new ServiceSpeech();
+        speech.Out("Take off");
+        speech.Cancel();
+        if (!OperatingSystem.IsWindows())
+        {
+            // Off Windows the synthesizer cannot run, so reaching it throws.
+            speech.IsEnabled = true;
+            Assert.Throws<PlatformNotSupportedException>(() => speech.Out("Take off"));
+        }
+    }
 }
