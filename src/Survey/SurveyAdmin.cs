@@ -57,9 +57,9 @@ public partial class SurveyAdmin
             var name = $"My_Project_{count + i:D}";
             if (Find(name) is null)
             {
-                // The with-expression keeps every other property of the source; only the name and
-                // creation time change before the copy is saved.
-                var newItem = item with { PrjName = name, TimeCreated = DateTime.Now };
+                // The with-expression keeps every other property of the source; the name, creation
+                // time and file id change before the copy is saved, so it gets a file of its own.
+                var newItem = item with { PrjName = name, TimeCreated = DateTime.Now, FileID = Guid.NewGuid().ToString() };
                 _items.Add(newItem);
                 newItem.Save();
                 return newItem;

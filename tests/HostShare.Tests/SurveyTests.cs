@@ -33,16 +33,17 @@ public class SurveyTests
         var admin = new SurveyAdmin();
         var site = Project("Site");
         admin.Add(site);
+        site.Save();
         admin.Add(Project("My_Project_2"));
 
         Assert.Same(site, admin.Find("SITE"));
         var copy = admin.Copy(site);
         Assert.Equal("My_Project_3", copy.PrjName);
-        Assert.Equal(site.FileID, copy.FileID);
-        Assert.Equal("My_Project_3", new SurveyAdmin().Find("My_Project_3")?.PrjName);
+        Assert.NotNull(new SurveyAdmin().Find("My_Project_3"));
+        Assert.NotNull(new SurveyAdmin().Find("Site"));
         admin.Delete(copy);
         Assert.Null(admin.Find("My_Project_3"));
-        Assert.Empty(new SurveyAdmin().Items);
+        Assert.Equal("Site", Assert.Single(new SurveyAdmin().Items).PrjName);
         admin.Select(1);
         Assert.Equal("My_Project_2", admin.SelectedItem.PrjName);
     }
