@@ -18,7 +18,8 @@ using Stylet;
 namespace HostShare.ViewModels;
 
 public class FlightMalManagementModel(IServiceProvider services, IWindowManager winManager, IEventAggregator evtAgg,
-    UAVAdmin uavAdmin, ServiceConfig config, ServiceToastTip tip, MapRender render, NoFlyZoneAdmin noFlyZones) : Screen
+    UAVAdmin uavAdmin, ServiceConfig config, ServiceToastTip tip, ServiceInfoBox infoBox, MapRender render,
+    NoFlyZoneAdmin noFlyZones) : Screen, IHandle<IGXEvent>
 {
     /// <summary>
     /// A survey mission flown in pieces: how the next piece resumes after a break.
@@ -46,7 +47,7 @@ public class FlightMalManagementModel(IServiceProvider services, IWindowManager 
 
     /// <summary>
     /// Takes the view's map: the preferences' provider, position and zoom, the waypoint overlay,
-    /// the UAV marks and the no-fly zones.
+    /// the UAV marks and the no-fly zones; from then on it takes the map and tip events.
     /// </summary>
     public void Attach(GMapControl ctrl)
     {
@@ -57,6 +58,28 @@ public class FlightMalManagementModel(IServiceProvider services, IWindowManager 
         render.RenderAll(uavAdmin.Markers);
         noFlyZones.Show(ctrl, true);
         DoCmdToolSelect();
+        evtAgg.Subscribe(this);
+    }
+
+    public void Handle(IGXEvent message)
+    {
+        switch (message)
+        {
+            case MapCenterEvent ce:
+                MapCtrl.CenterPosition = MapRender.ToPointLatLng(ce.Pos);
+                break;
+            case MapZoomAndCenterEvent ze:
+                MapToolBase.ZoomAndCenter(MapCtrl, ze.Admin.Overlay);
+                break;
+            case TipNotifyEvent te when te.BlockMode:
+                Action<string, string> box = te.Level switch { 0 => infoBox.Info, 1 => infoBox.Warn, _ => infoBox.Error };
+                box(te.Msg, te.Caption);
+                break;
+            case TipNotifyEvent te:
+                Action<string> toast = te.Level switch { 0 => tip.Info, 1 => tip.Warn, _ => tip.Error };
+                toast(te.Msg);
+                break;
+        }
     }
 
     public void DoCmdBrowse() => winManager.ShowWindow(services.GetRequiredService<PrjBrowseViewModel>());
