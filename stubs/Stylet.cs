@@ -191,12 +191,20 @@ namespace Stylet
     public interface ILogger
     {
         void LogInfo(string format, params object[] args);
+        void LogWarning(string format, params object[] args);
+        void LogError(Exception exception, string message = null);
     }
 
     public class TraceLogger : ILogger
     {
         public void LogInfo(string format, params object[] args)
             => System.Diagnostics.Trace.WriteLine(args.Length == 0 ? format : string.Format(format, args));
+
+        public void LogWarning(string format, params object[] args)
+            => System.Diagnostics.Trace.TraceWarning(args.Length == 0 ? format : string.Format(format, args));
+
+        public void LogError(Exception exception, string message = null)
+            => System.Diagnostics.Trace.TraceError(message ?? exception?.ToString());
     }
 }
 

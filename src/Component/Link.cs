@@ -401,6 +401,7 @@ namespace Component.Log
 namespace Component.UAV
 {
     using Component.GIS;
+    using Component.Mission;
 
     public interface IMonNotify
     {
@@ -435,6 +436,8 @@ namespace Component.UAV
         public UAVModelState Model { get; } = new();
         public UObjAdvisor Advisor { get; } = new();
         public IReadOnlyList<UObjBase> Objects => _objs;
+        /// <summary>The mission slots as last read by UAVAdmin.ReadMission.</summary>
+        public MissionBase[] Missions { get; } = new MissionBase[FlyMission.MAX];
 
         public Link Connect() => TPLink = new Link(Adapter);
 

@@ -22,9 +22,9 @@ namespace HostShare.GUI {
 
         public static Image StringToImage(string str) {
             byte[] imgData = Convert.FromBase64String(str);
-            using (MemoryStream ms = new MemoryStream(imgData)) {
-                return Image.FromStream(ms);
-            }
+            // The image reads its stream for its whole lifetime, so the stream is left open.
+            MemoryStream ms = new MemoryStream(imgData);
+            return Image.FromStream(ms);
         }
 
         public static Image Zoom(Image img, System.Drawing.Size size) {

@@ -16,11 +16,11 @@ public class ServiceToastTip(ILogger logger)
 
     public void Warn(string text)
     {
-        logger.LogInfo(text);
+        logger.LogWarning(text);
     }
 
     public void Error(string text)
     {
-        logger.LogInfo(text);
+        logger.LogError(null, text);
     }
 }

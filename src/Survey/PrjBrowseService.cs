@@ -318,16 +318,18 @@ namespace HostShare.Survey
             else
             {
                 // Single quotes are doubled so the text stays inside the RowFilter string literal,
-                // turning O'Neil into O''Neil. The filter matches the exact name or any name
-                // containing the text.
+                // turning O'Neil into O''Neil, and LIKE's own characters * % [ ] are bracketed so
+                // they match themselves. The filter matches the exact name or any name containing
+                // the text.
                 var text = FilterText.Replace("'", "''");
-                view.RowFilter = $"PrjName = '{text}' or PrjName like '*{text}*'";
+                var like = System.Text.RegularExpressions.Regex.Replace(text, @"[*%\[\]]", "[$0]");
+                view.RowFilter = $"PrjName = '{text}' or PrjName like '*{like}*'";
                 // Count is read after the new RowFilter is set, so it reflects the matches.
                 StrStatus = $"{view.Count} total";
             }
-            // OriginalRows shows the original versions of rows, which includes deleted rows and
-            // leaves out added ones.
-            view.RowStateFilter = DataViewRowState.OriginalRows;
+            // CurrentRows shows the rows as they are now, added ones included and deleted ones
+            // left out.
+            view.RowStateFilter = DataViewRowState.CurrentRows;
         }
         #endregion
 
@@ -357,9 +359,10 @@ namespace HostShare.Survey
                     break;
                 case PrjRenameEvent re:
                     {
-                        // A name counts as taken when any tile's displayed PrjName equals it
-                        // exactly; the comparison is case-sensitive.
-                        bool isTaken = PrjListVM.Items.OfType<PrjItemViewModel>().Where(p => p.PrjName == re.NewName).FirstOrDefault() != null;
+                        // A name counts as taken when any tile's project already has it exactly
+                        // (the edited tile shows the new name, its project still the old one); the
+                        // comparison is case-sensitive.
+                        bool isTaken = PrjListVM.Items.OfType<PrjItemViewModel>().Where(p => p.Item.PrjName == re.NewName).FirstOrDefault() != null;
 
                         if (isTaken == false)
                         {
@@ -510,9 +513,10 @@ namespace HostShare.Survey
                     }
                     break;
                 case PrjRenameEvent re:
-                    // A tile accepts the rename when its item has the old name or its edited text
-                    // equals the new name; it then writes the name to the model and asks to close.
-                    if (re.OldName == _prjItemView.PrjItem.PrjName || re.NewName == _bndPrjName)
+                    // A tile accepts the rename when its item is the current project and the
+                    // browser, which takes the event first, has given it the new name; it then
+                    // writes the name to the model and asks to close.
+                    if (_prjItemView.PrjItem == _base.DataLayer.CurrentProject && re.NewName == _prjItemView.PrjItem.PrjName)
                     {
                         PrjName = re.NewName;
                         _prjItemView.PrjItem.PrjName = re.NewName;
@@ -520,7 +524,9 @@ namespace HostShare.Survey
                     }
 
                     break;
-                case SnapImgEvent si:
+                // The browser, which takes the event first, stores the path on the current
+                // project, so only that project's tile shows the snapshot.
+                case SnapImgEvent si when si.ImagePath == _prjItemView.PrjItem.ImageFile:
                     {
                         // When the snapshot file is missing, the tile falls back to the bundled
                         // map icon.
@@ -581,7 +587,7 @@ namespace HostShare.Survey
             if (view != null)
             {
                 Items.Remove(view);
-                RequestClose();
+                view.Close();
             }
         }
         #endregion
@@ -622,9 +628,8 @@ namespace HostShare.Survey
             if (FileDialog.ShowDialog() != true)
                 return;
 
-            // SafeFileName holds only the file name without its folder, and that name is what
-            // DoCmdImport passes on.
-            FileName = FileDialog.SafeFileName;
+            // FileName holds the full path, which DoCmdImport passes on.
+            FileName = FileDialog.FileName;
         }
 
         public void DoCmdImport()

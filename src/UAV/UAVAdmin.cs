@@ -152,11 +152,11 @@ public partial class UAVAdmin
 
         var tpLink = uav.Link as TPLink;
         var mission = new FlyMission();
-        // Scans every mission slot from 0 to FlyMission.MAX minus 1; slots that report no items
-        // are skipped.
+        // Scans every mission slot from 0 to FlyMission.MAX minus 1 into uav.Missions; slots that
+        // report no items are skipped.
         for (byte misId = 0; misId < FlyMission.MAX; misId++)
         {
-            var mBase = await mission.Query(tpLink, misId);
+            var mBase = uav.Missions[misId] = await mission.Query(tpLink, misId);
             if (mBase.Count == 0)
                 continue;
             // Items are fetched one at a time by index; an index whose query gives no FlyCmdItem

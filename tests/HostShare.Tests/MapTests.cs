@@ -47,12 +47,14 @@ public class MapTests
     }
 
     [Fact]
-    public void SafetyAltitudeIsCheckedOnlyWithoutATag()
+    public void AZoneCountsUnlessTheGroundIsAboveTheAltitudeInItsTag()
     {
         var tool = new MapToolBase();
         Assert.True(tool.IsInNoFlyZone(new GMapPolygon(Square)));
         Assert.True(tool.IsInNoFlyZone(new GMapRoute(Square)));
-        Assert.False(tool.IsInNoFlyZone(new GMapRoute(Square) { Tag = 100.0 }));
+        Assert.True(tool.IsInNoFlyZone(new GMapRoute(Square) { Tag = 100.0 }));
+        Assert.False(tool.IsInNoFlyZone(new GMapPolygon(Square) { Tag = -5.0 }));
+        Assert.False(tool.IsInNoFlyZone(new GMapPolygon(Square) { Tag = "photo overlap 80%" }));
         Assert.False(tool.IsInNoFlyZone(new GMapMarker(Square[0])));
         Assert.ThrowsAny<ArgumentException>(() => tool.IsInNoFlyZone(new GMapPolygon([])));
     }

@@ -83,15 +83,21 @@ public class SurveyTests
         browser.FilterText = "o'n";
         browser.DoCmdFilter();
         Assert.Equal("1 total", browser.StrStatus);
+        browser.FilterText = "d*m";
+        browser.DoCmdFilter();
+        Assert.Equal("0 total", browser.StrStatus);
 
         var events = new EventAggregator();
         var list = new PrjListViewModel(new BrowseBase(admin, null, events));
+        var closed = false;
+        list.CloseView = _ => closed = true;
         list.SelectedItem = dam;
         Assert.Same(dam, admin.SelectedItem);
         events.Publish(new PrjSelectEvent { Item = Project("My_Project_3") });
         Assert.Equal(3, list.Items.Count);
         events.Publish(new PrjDeleteEvent { Item = dam });
         Assert.Equal(2, list.Items.Count);
+        Assert.False(closed);
 
         browser.PrjDetailVM.DetailView = new System.Data.DataView();
         browser.PrjDetailVM.SetDetailView(dam);

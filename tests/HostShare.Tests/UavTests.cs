@@ -129,6 +129,7 @@ public class UavTests : IDisposable
         Assert.True(await _admin.ReadMission());
         Assert.Equal(2, _device.ActiveMission);
         Assert.Equal([FlyCmd.TAKEOFF, FlyCmd.WP, FlyCmd.WP, FlyCmd.RTL], _device.Missions[2].Select(i => i.Cmd));
+        Assert.Equal(_device.Missions[2], _admin.CurrUAV.Missions[2].ItemList);
         Assert.Equal(new FlyCmdItem(FlyCmd.WP, 114.4, 30.6, 60), _device.Missions[2][2]);
     }
 

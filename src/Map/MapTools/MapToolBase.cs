@@ -231,11 +231,11 @@ namespace HostShare.Map.MapTools {
         }
         // Restricted area, terrain following
         public bool IsInNoFlyZone(GMapPolygon poly) {
-            // Only the first vertex is read, so an empty point list throws. With Tag null, that
-            // vertex's altitude is compared with itself plus Config.Instance.SafeAlt; with Tag
-            // set, the method returns false.
+            // Only the first vertex is read, so an empty point list throws. With Tag null, the
+            // zone reaches Config.Instance.SafeAlt above that vertex and always counts; an
+            // altitude in Tag counts where the vertex is not above it; any other Tag gives false.
             AbsPos pos = LatLng2Abs(poly.Points)[0];
-            if (poly.Tag == null) {
+            if (poly.Tag == null || poly.Tag is double) {
                 // Lowest safety altitude + extra altitude
                 double alt = poly.Tag == null ? pos.Alt + HostShare.Config.Config.Instance.SafeAlt : (double)poly.Tag;
                 return pos.Alt <= alt;
@@ -246,7 +246,7 @@ namespace HostShare.Map.MapTools {
         public bool IsInNoFlyZone(GMapRoute route) {
             // Follows the polygon overload, reading the first route point.
             AbsPos pos = LatLng2Abs(route.Points)[0];
-            if (route.Tag == null) {
+            if (route.Tag == null || route.Tag is double) {
                 // Lowest safety altitude + extra altitude
                 double alt = route.Tag == null ? pos.Alt + HostShare.Config.Config.Instance.SafeAlt : (double)route.Tag;
                 return pos.Alt <= alt;
