@@ -12,10 +12,8 @@ namespace HostShare.GUI {
     public class NumericTextColumn : DataGridTextColumn {
         protected override object PrepareCellForEdit(FrameworkElement element,
             RoutedEventArgs eventArgs) {
-            object objRet;
             Binding binding = DataGridHelper.GetBinding(this);
-            objRet = binding != null ? element.FindResource(binding.Path.Path) : string.Empty;
-            return objRet;
+            return binding != null ? element.FindResource(binding.Path.Path) : string.Empty;
         }
     }
 }

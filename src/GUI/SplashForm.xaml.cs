@@ -9,14 +9,13 @@ using Component.Utils;
 namespace HostShare.GUI {
     public partial class SplashForm : Window {
         public static void ShowForm() {
-            SplashForm sf = new SplashForm();
-            sf.Show();
+            new SplashForm().Show();
         }
 
         public static void CloseForm() {
             foreach (Window win in App.Current.Windows) {
-                if (win is SplashForm) {
-                    ((SplashForm)win).Close();
+                if (win is SplashForm form) {
+                    form.Close();
                     break;
                 }
             }
@@ -24,8 +23,8 @@ namespace HostShare.GUI {
 
         public static void ShowMsg(string msg) {
             foreach (Window win in App.Current.Windows) {
-                if (win is SplashForm) {
-                    ((SplashForm)win).tbTip.Text = msg;
+                if (win is SplashForm form) {
+                    form.tbTip.Text = msg;
                     break;
                 }
             }

@@ -21,8 +21,8 @@ namespace HostShare.GUI {
             if (depObj != null) {
                 for (int i = 0; i < VisualTreeHelper.GetChildrenCount(depObj); i++) {
                     DependencyObject child = VisualTreeHelper.GetChild(depObj, i);
-                    if (child != null && child is T) {
-                        yield return (T)child;
+                    if (child is T match) {
+                        yield return match;
                     }
                     foreach (T childOfChild in FindVisualChildren<T>(child)) {
                         yield return childOfChild;
@@ -40,8 +40,8 @@ namespace HostShare.GUI {
             DependencyObject parent = VisualTreeHelper.GetParent(obj);
 
             while (parent != null) {
-                if (parent is T && (((T)parent).Name == name || string.IsNullOrEmpty(name))) {
-                    return (T)parent;
+                if (parent is T match && (match.Name == name || string.IsNullOrEmpty(name))) {
+                    return match;
                 }
 
                 parent = VisualTreeHelper.GetParent(parent);
@@ -55,8 +55,8 @@ namespace HostShare.GUI {
         /// depth-first; the first match in that order wins.
         /// </summary>
         public static T GetChildObject<T>(DependencyObject obj, string name) where T : FrameworkElement {
-            if (obj is T && (((T)obj).Name == name || string.IsNullOrEmpty(name))) {
-                return (T)obj;
+            if (obj is T match && (match.Name == name || string.IsNullOrEmpty(name))) {
+                return match;
             }
 
             for (int i = 0, count = VisualTreeHelper.GetChildrenCount(obj); i < count; i++) {

@@ -349,8 +349,7 @@ namespace HostShare.Survey
                     {
                         // A new view with no row filter, sorted by the project's own Sort,
                         // replaces the previous detail view.
-                        var dv = new DataView(prjItem.PrjData, null, prjItem.Sort, DataViewRowState.OriginalRows);
-                        PrjDetailVM.DetailView = dv;
+                        PrjDetailVM.DetailView = new DataView(prjItem.PrjData, null, prjItem.Sort, DataViewRowState.OriginalRows);
                     }
                     // The switch to the detail view happens even when the event carries no
                     // project.
@@ -373,7 +372,7 @@ namespace HostShare.Survey
                         }
                         else
                         {
-                            MessageBoxResult result = MessageBox.Show("Name has been taken.", "Name Conflict");
+                            MessageBox.Show("Name has been taken.", "Name Conflict");
                         }
                     }
                     break;
@@ -530,8 +529,7 @@ namespace HostShare.Survey
                     {
                         // When the snapshot file is missing, the tile falls back to the bundled
                         // map icon.
-                        bool chk = System.IO.File.Exists(si.ImagePath);
-                        if (chk)
+                        if (System.IO.File.Exists(si.ImagePath))
                         {
                             PrjImage = si.ImagePath;
 
@@ -612,24 +610,23 @@ namespace HostShare.Survey
         #region Activities
         public void DoCmdOpen()
         {
-            OpenFileDialog FileDialog = new OpenFileDialog { Multiselect = false };
-            string strPath;
+            OpenFileDialog fileDialog = new OpenFileDialog { Multiselect = false };
 
             // The default folder is SRTM under the project directory, used only when IO.Valid
             // accepts it.
-            strPath = Component.Stlite.CommUtils.GetPrjDir() + "\\SRTM";
+            string strPath = Component.Stlite.CommUtils.GetPrjDir() + "\\SRTM";
 
-            FileDialog.Filter = "high geometry|*.hgt";
-            FileDialog.Title = "open srtm format DEM file";
+            fileDialog.Filter = "high geometry|*.hgt";
+            fileDialog.Title = "open srtm format DEM file";
 
             if (Component.IGIS.IO.Valid(strPath))
-                FileDialog.InitialDirectory = strPath;
+                fileDialog.InitialDirectory = strPath;
 
-            if (FileDialog.ShowDialog() != true)
+            if (fileDialog.ShowDialog() != true)
                 return;
 
             // FileName holds the full path, which DoCmdImport passes on.
-            FileName = FileDialog.FileName;
+            FileName = fileDialog.FileName;
         }
 
         public void DoCmdImport()

@@ -280,8 +280,7 @@ public partial class UAVAdmin
             return Array.Empty<LogMeta>();
 
         var tpLink = uav.Link as TPLink;
-        var rsp = await Logger.ReadList(LogType.Pos, tpLink);
-        return rsp;
+        return await Logger.ReadList(LogType.Pos, tpLink);
     }
 
     public async Task<LogEntryPos[]> ReadPosLogData(LogMeta meta, IMonNotify? mon = null, UAVItem? uav = null)
