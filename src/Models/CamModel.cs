@@ -21,16 +21,16 @@ namespace HostShare.Models {
 
 	public static partial class CamModelHelper {
 		public static string GetName(int id) {
-			var mode = _GetMode(id);
-			if (mode != null)
-				return mode.Name;
+			var model = _GetModel(id);
+			if (model != null)
+				return model.Name;
 			// When the lookup finds no camera, the fixed text "NONAME" is returned instead of
 			// null, so callers can show the result directly.
 			return "NONAME";
 		}
 
-		public static CamModel GetMode(int id) {
-			return _GetMode(id);
+		public static CamModel GetModel(int id) {
+			return _GetModel(id);
 		}
 	}
 }

@@ -31,13 +31,13 @@ namespace HostShare.Models {
 	}
 
 	public static partial class CamModelHelper {
-		private static CamModel _GetMode(int id) {
+		private static CamModel _GetModel(int id) {
 			return Database.Conn.Find<CamModel>(id);
 		}
 	}
 
 	public static partial class UAVModelHelper {
-		private static UAVModel _GetMode(int id) {
+		private static UAVModel _GetModel(int id) {
 			return Database.Conn.Find<UAVModel>(id);
 		}
 

@@ -24,9 +24,9 @@ namespace HostShare.Models {
 
 	public static partial class UAVModelHelper {
 		public static string GetName(int id) {
-			var mode = _GetMode(id);
-			if (mode != null)
-				return mode.Name;
+			var model = _GetModel(id);
+			if (model != null)
+				return model.Name;
 			// An id with no aircraft record gives "NONAME" rather than null.
 			return "NONAME";
 		}
